@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class IosGameManager : MonoBehaviour
+{
+	public string LeaderboardId = "WRITE YOUR LEADERBOARD ID HERE";
+}
