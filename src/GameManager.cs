@@ -334,6 +334,15 @@ public class GameManager : Singleton<GameManager>
         }
     }
 
+    /// <summary>
+    /// Method which call when pause button click.
+    /// </summary>
+    public void OnPauseClick()
+    {
+        IsPause = true;
+        MenuManager.Open(MenuType.Pause);
+    }
+
     public static void Death()
     {
         Instance.OnDeath();
