@@ -128,44 +128,33 @@ public class AdManager : MonoBehaviour
     private void HandleShowResult(ShowResult result)
     {
         UnityAddsManager.HandleShowResult(result);
-        if (GameManager.videoForUnlock)
-        {
-            GameManager.videoForUnlock = false;
-            _unlockItem.SendMessage("HandleRewardResult", result);
-        }
-        else if (GameManager.videoForContinue)
-        {
-            OnVideoForContinue(result == ShowResult.Finished);
-        }
+        OnVideoResult("HandleRewardResult", result, result == ShowResult.Finished);
     }
 
     private void HandleVungleResult(VungleResult result)
     {
-        if (result == VungleResult.Started)
+        if (result != VungleResult.Started)
         {
-            return;
-        }
-        if (GameManager.videoForUnlock)
-        {
-            GameManager.videoForUnlock = false;
-            _unlockItem.SendMessage("VungleEventHandler", result);
-        }
-        else if (GameManager.videoForContinue)
-        {
-            OnVideoForContinue(result == VungleResult.IsComplete);
+            OnVideoResult("VungleEventHandler", result, result == VungleResult.IsComplete);
         }
     }
 
     /// <summary>
-    /// Watched to the end the run continues, else it ends.
+    /// The result goes to the shop item that waits for it; else, for a continue, a video watched to the end
+    /// continues the run and any other ends it.
     /// </summary>
-    private void OnVideoForContinue(bool isWatched)
+    private void OnVideoResult(string itemHandler, object result, bool isWatched)
     {
-        if (isWatched)
+        if (GameManager.videoForUnlock)
+        {
+            GameManager.videoForUnlock = false;
+            _unlockItem.SendMessage(itemHandler, result);
+        }
+        else if (GameManager.videoForContinue && isWatched)
         {
             Singleton<GameManager>.Instance.CountinueGame();
         }
-        else
+        else if (GameManager.videoForContinue)
         {
             Singleton<GameManager>.Instance.OnDeath(false);
         }

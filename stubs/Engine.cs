@@ -331,7 +331,7 @@ namespace UnityEngine
                 {
                     foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (field.IsInitOnly || field.IsNotSerialized || !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
+                        if (field.IsInitOnly || !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
                         var value = field.GetValue(pair.Key);
                         field.SetValue(pair.Value, value != null && map.TryGetValue(value, out var mapped) ? mapped : value);
                     }

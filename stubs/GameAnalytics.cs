@@ -5,10 +5,8 @@ namespace GameAnalyticsSDK
 {
     public enum GAProgressionStatus
     {
-        Undefined,
         Start,
-        Complete,
-        Fail
+        Complete
     }
 
     public static class GameAnalytics

@@ -237,7 +237,7 @@ public class JobTests : GameTest
         Run(0.1f);
         Assert.False(Active("NoAds"));
         Assert.Equal(1, PlayerPrefs.GetInt("NoAds"));
-        Assert.Equal(1, PlayerPrefs.GetInt("ShopItem1") + PlayerPrefs.GetInt("ShopItem2") - 1);
+        Assert.Equal((1, 1), (PlayerPrefs.GetInt("ShopItem1"), PlayerPrefs.GetInt("ShopItem2")));
         Game.AdManager.ShowAdd();
         Game.AdManager.RequestBanner();
         Assert.Equal(0, Logged("interstitial") + Logged("banner shown"));
@@ -254,7 +254,7 @@ public class JobTests : GameTest
         Click("Sound");
         Click("Music");
         Click("Vibration");
-        Assert.Equal(0, PlayerPrefs.GetInt("IsSoundOn", 1) + PlayerPrefs.GetInt("IsSFXOn", 1) + PlayerPrefs.GetInt("IsVibrationOn", 1));
+        Assert.Equal((0, 0, 0), (PlayerPrefs.GetInt("IsSoundOn", 1), PlayerPrefs.GetInt("IsSFXOn", 1), PlayerPrefs.GetInt("IsVibrationOn", 1)));
         Assert.Equal(0f, Game.ButtonAudio.volume);
         Assert.False(Game.BackgroundAudio.isPlaying);
         Assert.Equal("SoundOff VibrationOff", Find<Image>("Sound").sprite.name + " " + Find<Image>("Vibration").sprite.name);
