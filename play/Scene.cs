@@ -106,11 +106,10 @@ public static class Scene
         Button("Sounds", buttons, menu.OnSoundClick);
         purchase.NoAdsButton = Button("NoAds", buttons, purchase.BuyNoAds);
         Button("Rate", buttons, buttons.AddComponent<Rate>().RateUs);
-        menu.FacebookButton = Button("Facebook", buttons, null).gameObject;
-        var facebook = menu.FacebookButton.AddComponent<FacebookPage>();
-        facebook.PageId = "fb://page/0";
-        facebook.PageLink = "https://www.facebook.com/";
-        menu.FacebookButton.GetComponent<Button>().onClick.AddListener(facebook.OnClick);
+        var facebook = Make("Facebook", buttons).AddComponent<FacebookPage>();
+        (facebook.PageId, facebook.PageLink) = ("fb://page/0", "https://www.facebook.com/");
+        facebook.gameObject.AddComponent<Button>().onClick.AddListener(facebook.OnClick);
+        menu.FacebookButton = facebook.gameObject;
         var settings = Button("Settings", buttons, null).gameObject.AddComponent<Settings_OLD>();
         settings.GetComponent<Button>().onClick.AddListener(settings.OnClick);
         var settingsIcon = Animated("SettingsIcon", settings.gameObject, Vector3.one, new Vector3(1.2f, 1.2f, 1f), true);

@@ -42,8 +42,7 @@ public class AnimationCurveBehaviour : MonoBehaviour
     /// </summary>
     public void StartAnimate()
     {
-        StopAllCoroutines();
-        StartCoroutine(Animate(Origin, Target));
+        Animate(Origin, Target);
     }
 
     /// <summary>
@@ -51,13 +50,18 @@ public class AnimationCurveBehaviour : MonoBehaviour
     /// </summary>
     public void Revert()
     {
-        StopAllCoroutines();
-        StartCoroutine(Animate(Target, Origin));
+        Animate(Target, Origin);
     }
 
     #endregion
 
-    private IEnumerator Animate(Vector3 from, Vector3 to)
+    private void Animate(Vector3 from, Vector3 to)
+    {
+        StopAllCoroutines();
+        StartCoroutine(_Animate(from, to));
+    }
+
+    private IEnumerator _Animate(Vector3 from, Vector3 to)
     {
         for (var time = 0f; time < Duration; time += Time.deltaTime)
         {

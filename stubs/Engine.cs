@@ -157,7 +157,7 @@ namespace UnityEngine
         {
             foreach (var b in Behaviours().Where(b => b.Enabled && b.Started))
             {
-                if (b.Enabled) Call(b, method, arg);
+                Call(b, method, arg);
             }
         }
 
