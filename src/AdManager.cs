@@ -81,7 +81,10 @@ public class AdManager : MonoBehaviour
     {
         GameManager.videoForUnlock = true;
         _unlockItem = item;
-        ShowRewardVideo();
+        if (!ShowRewardVideo())
+        {
+            GameManager.videoForUnlock = false;
+        }
     }
 
     /// <summary>

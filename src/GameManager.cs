@@ -301,7 +301,7 @@ public class GameManager : Singleton<GameManager>
             bar.gameObject.SetActive(true);
         }
         Turret.gameObject.SetActive(true);
-        Turret.SetMode(true, !_isSaveMe);
+        Turret.SetMode(true, !_isSaveMe && !IsPause);
         UpdateScoreText();
         if (SnowParticles.isPlaying)
         {

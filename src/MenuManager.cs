@@ -133,6 +133,7 @@ public class MenuManager : MonoBehaviour
 
     public void OnMainMenuClick() {
         if (IsBlockInput) return;
+        GameManager.IsPause = false;
         Open(MenuType.Main);
 		if (!_isFirstTime) {
             StartCoroutine(ShowParticles());

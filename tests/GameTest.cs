@@ -31,11 +31,19 @@ public abstract class GameTest
     }
 
     /// <summary>
-    /// Launches, clicks Play and runs until the walls begin to come, the turret held in the middle row.
+    /// Launches and plays.
     /// </summary>
     protected static void StartRun(Action beforeStart = null)
     {
         Launch(beforeStart);
+        Play();
+    }
+
+    /// <summary>
+    /// Clicks Play in the main menu and runs until the walls begin to come, the turret held in the middle row.
+    /// </summary>
+    protected static void Play()
+    {
         Click("Play");
         Run(0.9f);
         Hold();

@@ -181,9 +181,10 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Pause_FreezesRun_RestartResumesIt()
+    public void Pause_FreezesRun_RestartResumesIt_HomeThenPlayStartsFresh()
     {
         StartRun();
+        Object.Instantiate(Game.WallManager.ConsumableItems[0], Game.Turret.transform.position + new Vector3(1f, 0f), Quaternion.identity);
         Run(1f);
         Click("Pause");
         Run(0.5f);
@@ -200,6 +201,15 @@ public class JobTests : GameTest
         Assert.True(Game.Turret.IsGame);
         Assert.Equal(score, Game.Score);
         Assert.True(wall.position.x < x);
+        Assert.Equal(2, Game.Turret.Properties.Damage);
+        Click("Pause");
+        Run(0.5f);
+        Click("Home");
+        Run(1f);
+        Play();
+        Assert.Equal(0, Game.Score);
+        Assert.Equal(1, Game.Turret.Properties.Damage);
+        Assert.True(Active("Wall1"));
     }
 
     [Fact]

@@ -74,9 +74,9 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void RewardedVideoNotWatchedToEnd_EndsRunUncounted_LeavesSkinLocked()
+    public void RewardedVideoNotWatchedToEnd_EndsRunUncounted_LeavesSkinLocked_UnlockWithoutVideoLeavesContinue()
     {
-        StartRun();
+        StartRun(() => Game.VungleAds.isVungleAllowed = false);
         Fall();
         Advertisement.NextResult = ShowResult.Skipped;
         Click("Save");
@@ -91,6 +91,17 @@ public class RuleTests : GameTest
         Advertisement.NextResult = ShowResult.Failed;
         Click("Watch1");
         Assert.True(Active("Watch1"));
+        Assert.Equal(0, PlayerPrefs.GetInt("ShopItem1"));
+        Game.AdManager.UnityAddsManager.isUnityAdsAllowed = false;
+        Click("Watch1");
+        Game.AdManager.UnityAddsManager.isUnityAdsAllowed = true;
+        Click("ShopBack");
+        Run(0.5f);
+        Play();
+        Fall();
+        Click("Save");
+        Run(0.2f);
+        Assert.True(Active("Finger"));
         Assert.Equal(0, PlayerPrefs.GetInt("ShopItem1"));
     }
 }
