@@ -55,6 +55,8 @@ public class AnimationCurveBehaviour : MonoBehaviour
 
     #endregion
 
+    #region Private methods
+
     private void Animate(Vector3 from, Vector3 to)
     {
         StopAllCoroutines();
@@ -82,4 +84,6 @@ public class AnimationCurveBehaviour : MonoBehaviour
             transform.localPosition = value;
         }
     }
+
+    #endregion
 }
