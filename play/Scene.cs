@@ -35,6 +35,7 @@ public static class Scene
         var colors = new List<Color> { new Color(1f, 0.4f, 0.4f), new Color(0.4f, 1f, 0.4f), new Color(0.4f, 0.4f, 1f) };
         var burst = Engine.Prefab("DestroyParticles").AddComponent<DestroyParticles>();
         burst.System = burst.gameObject.AddComponent<ParticleSystem>();
+        burst.gameObject.AddComponent<ParticleSystemRenderer>();
         burst.Colors = colors;
 
         var brick = Engine.Prefab("Brick").AddComponent<Brick>();

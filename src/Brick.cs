@@ -116,6 +116,7 @@ public class Brick : PooledObject
             _isTriggered = true;
             HealthPoints = 0;
             DestroyParticles particle = Particles.GetPooledInstance<DestroyParticles>();
+            particle.System.GetComponent<ParticleSystemRenderer>().sharedMaterial = _particlesMaterial;
             particle.transform.SetPositionAndRotation(transform.position, Particles.transform.rotation);
             // Parented to the wall so the burst moves with it; DestroyParticles unparents it on
             // return.

@@ -14,6 +14,7 @@ public class FacebookPage : MonoBehaviour
     {
         if (_isClicked) return;
         _isClicked = true;
+        _leftApp = false;
         StartCoroutine(OpenFacebookPage());
     }
 

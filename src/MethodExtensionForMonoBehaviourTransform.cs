@@ -8,7 +8,7 @@ public static class MethodExtensionForMonoBehaviourTransform
     public static T GetOrAddComponent<T>(this Component child) where T : Component
     {
         T component = child.GetComponent<T>();
-        if (ReferenceEquals(component, null))
+        if (component == null)
         {
             component = child.gameObject.AddComponent<T>();
         }

@@ -17,6 +17,7 @@ public class NotificationPanel : MonoBehaviour
     }
 
     public void Show() {
+        StopAllCoroutines();
         StartCoroutine(_Show());
     }
 

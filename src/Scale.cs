@@ -38,6 +38,7 @@ public class Scale : MonoBehaviour
     
     public void SetScaleByTime(Vector3 vector)
     {
+        StopAllCoroutines();
         StartCoroutine(_StartScale());
     }
 

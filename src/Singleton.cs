@@ -38,10 +38,14 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         else
         {
             // The getter may already have stored this object before its Awake ran; it must not
-            // destroy itself then.
+            // destroy itself then, and still survives scene loads.
             if (instance != this as T)
             {
                 Destroy(gameObject);
+            }
+            else
+            {
+                DontDestroyOnLoad(gameObject);
             }
         }
     }

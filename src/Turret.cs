@@ -230,8 +230,9 @@ public class Turret : MonoBehaviour
         gameObject.SetActive(false);
         ParticleSystem particle = Instantiate(DeathParticles, _transform.position, DeathParticles.transform.localRotation);
         // Accessing .material creates a per-instance copy, textured with the turret's current
-        // sprite; it is destroyed after one second.
+        // sprite; it and the particles are destroyed after one second.
         particle.GetComponent<ParticleSystemRenderer>().material.mainTexture = SpriteRenderer.sprite.texture;
+        Destroy(particle.GetComponent<ParticleSystemRenderer>().material, 1f);
         Destroy(particle.gameObject, 1f);
         
         GameManager.Death();

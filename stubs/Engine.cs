@@ -28,6 +28,11 @@ namespace UnityEngine
         public static readonly List<string> Log = new List<string>();
 
         /// <summary>
+        /// The objects that DontDestroyOnLoad marked since the scene was loaded (this driver's Load still destroys all).
+        /// </summary>
+        public static readonly List<Object> KeptOnLoad = new List<Object>();
+
+        /// <summary>
         /// The objects of the running scene (prefabs and destroyed objects left out).
         /// </summary>
         public static IEnumerable<GameObject> Live => Objects.Where(o => o.InScene).ToList();
@@ -48,6 +53,7 @@ namespace UnityEngine
             _destroys.Clear();
             _nextFrame.Clear();
             Log.Clear();
+            KeptOnLoad.Clear();
             Physics2D.Touching.Clear();
             FrameCount = 0;
             Now = _fixedTime = 0;
@@ -369,6 +375,11 @@ namespace UnityEngine
 
         private static void DestroyNow(Object target)
         {
+            if (!(target is GameObject || target is Component))
+            {
+                target.Destroyed = true;
+                return;
+            }
             var go = target as GameObject;
             foreach (var component in go != null ? go.Tree().SelectMany(o => o.Components).ToList() : new List<Component> { (Component)target })
             {

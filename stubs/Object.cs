@@ -35,7 +35,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object =>
             Engine.Live.Where(o => o.activeInHierarchy).SelectMany(o => o.Components).OfType<T>().FirstOrDefault();
 
-        public static void DontDestroyOnLoad(Object target) { }
+        public static void DontDestroyOnLoad(Object target) => Engine.KeptOnLoad.Add(target);
     }
 
     public sealed class GameObject : Object

@@ -361,5 +361,7 @@ public class JobTests : GameTest
         Run(0.1f);
         Assert.True(duplicate == null);
         Assert.True(GooglePlayManager.Instance != null);
+        Engine.Load(() => Assert.Same(new GameObject().AddComponent<GooglePlayManager>(), GooglePlayManager.Instance));
+        Assert.Contains(GooglePlayManager.Instance.gameObject, Engine.KeptOnLoad);
     }
 }
