@@ -133,8 +133,7 @@ public class Brick : PooledObject
         
         if (_spriteList != null)
         {
-            Sprite sprite = GetSpriteByValue(HealthPoints);
-            SpriteRenderer.sprite = sprite;
+            SpriteRenderer.sprite = GetSpriteByValue(HealthPoints);
         }
     }
 

@@ -511,8 +511,7 @@ public class GameManager : Singleton<GameManager>
     public static void AddScore(int value)
     {
         Instance.Score += value;
-        var score = FormatScore(Instance.Score);
-        Instance.Text.text = score;
+        Instance.Text.text = FormatScore(Instance.Score);
         // A best score of zero counts as none, so a first ever run never plays the beat-score
         // effect; it fires at most once per run.
         if (Instance.BestScore != 0 && Instance.Score > Instance.BestScore && !Instance._isBestScoreBeaten)
@@ -569,8 +568,7 @@ public class GameManager : Singleton<GameManager>
         // The stored best is reread first so a value written by UpdateBestScore is not overwritten
         // by a stale field.
         BestScore = PlayerPrefs.GetInt("BestScore", 0);
-        var score = FormatScore(Score);
-        GameOverScoreText.text = score;
+        GameOverScoreText.text = FormatScore(Score);
         if (Score > BestScore)
         {
             BestScore = Score;

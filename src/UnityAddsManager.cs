@@ -63,7 +63,6 @@ public class UnityAddsManager : MonoBehaviour, IAdManager
         }
         Debug.Log("********************Reward video********************");
         Advertisement.Show("rewardedVideo", options);
-        PlacementState state = Advertisement.GetPlacementState("rewardedVideo");
     }
 
     public bool IsRewardVideoReady()

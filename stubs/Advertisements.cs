@@ -10,12 +10,6 @@ namespace UnityEngine.Advertisements
         Finished
     }
 
-    public enum PlacementState
-    {
-        Ready,
-        NotAvailable
-    }
-
     public class ShowOptions
     {
         public Action<ShowResult> resultCallback;
@@ -38,8 +32,6 @@ namespace UnityEngine.Advertisements
         }
 
         public static bool IsReady(string placementId) => isInitialized;
-
-        public static PlacementState GetPlacementState(string placementId) => isInitialized ? PlacementState.Ready : PlacementState.NotAvailable;
 
         public static void Show() => Debug.Log("Unity Ads: interstitial shown");
 
