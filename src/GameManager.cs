@@ -161,7 +161,7 @@ public class GameManager : Singleton<GameManager>
     /// <summary>
     /// How much deth utill we can show ad.
     /// </summary>
-    private int _deathUntillAdd = 3;
+    private int _deathsUntilAd = 3;
     
     /// <summary>
     /// Is game save me screen was used.
@@ -408,7 +408,7 @@ public class GameManager : Singleton<GameManager>
         }
         
         // Every third counted death shows an interstitial and resets the counter.
-        if (_deathCount >= _deathUntillAdd)
+        if (_deathCount >= _deathsUntilAd)
         {
             _deathCount = 0;
             Debug.Log("Showing ad");

@@ -115,8 +115,8 @@ public class MenuManager : MonoBehaviour
             var emission = system.emission;
             emission.enabled = true;
         }
-        var emission1 = SnowParticles.emission;
-        emission1.enabled = true;
+        var snowEmission = SnowParticles.emission;
+        snowEmission.enabled = true;
     }
 
     public void HideAll() {
