@@ -139,7 +139,7 @@ public class Brick : PooledObject
 
     /// <summary>
     /// Maps HP to a sprite bucket. Min 1, Max 101, 4 sprites: size 25; HP 60 gives 59 / 25 = 2.36,
-    /// index 2. Convert rounds, so 63 gives 2.52, index 3.
+    /// index 2. Convert rounds, so 64 gives 2.52, index 3.
     /// </summary>
     private Sprite GetSpriteByValue(int value)
     {
